@@ -1,0 +1,26 @@
+using System.Reflection;
+using System.Drawing.Imaging;
+
+namespace DormeVik.OMR.Imaging
+{
+    /// <summary>
+    /// Lazily loads a PropertyItem from the embedded blank.png resource and hands the same cached
+    /// instance to every caller.
+    /// </summary>
+    public class Utility
+    {
+        static PropertyItem m_propertyitem = null;
+        public static PropertyItem NewPropertyItem()
+        {
+            if (m_propertyitem == null)
+            {
+                System.Reflection.Assembly aa = System.Reflection.Assembly.GetExecutingAssembly();
+                System.IO.Stream strm = aa.GetManifestResourceStream("DormeVik.OMR.Imaging.blank.png");
+                System.Drawing.Image im = System.Drawing.Image.FromStream(strm);
+                // Assumes the embedded image carries at least one property item.
+                m_propertyitem = im.PropertyItems[0];
+            }
+            return m_propertyitem;
+        }
+    }
+}
