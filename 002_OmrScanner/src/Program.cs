@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using DormeVik.OMR.Analysis;
 using DormeVik.OMR.Imaging;
+using DormeVik.Imaging.Base;
 
 namespace OmrScanner
 {

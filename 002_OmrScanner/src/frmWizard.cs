@@ -563,23 +563,23 @@ namespace OmrScanner
                 // counted only in the total.
                 switch (response.State)
                 {
-                    case OmrDocumentState.Valid:
+                    case OmrDocumentState.Processed:
                         correctCount++;
                         break;
-                    case OmrDocumentState.BadBubbles:
-                    case OmrDocumentState.BadNets:
-                    case OmrDocumentState.BadAlignment:
-                    case OmrDocumentState.ElementsMissing:
+                    case OmrDocumentState.Unreadable:
+                    case OmrDocumentState.Blank:
+                    case OmrDocumentState.NotFound:
+                    case OmrDocumentState.Deleted:
                         badCount++;
                         break;
-                    case OmrDocumentState.Error:
+                    case OmrDocumentState.PossibleErrorsFound:
                         errorCount++;
                         break;
                 }
 
                 // The labels are rewritten on every pass, so only the values after the last
                 // document matter. Errors go to the "with warnings" row and bad documents to
-                // "Unreadable or blank". For example, 7 Valid, 2 BadBubbles and 1 Error show 7
+                // "Unreadable or blank". For example, 7 Processed, 2 Unreadable and 1 PossibleErrorsFound show 7
                 // correct, 1 with warnings, 2 unreadable, 10 total, plus the error notice.
                 lblCorrectlyScanned.Text = correctCount.ToString();
                 lblIncorrectlyScanned.Text = badCount.ToString();

@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace DormeVik.Imaging.Base
 {
-    public class FileImporter : ImageSource
+    public class FileImporter : DormeVik.OMR.Imaging.ImageSource
     {
         /// <summary>
         /// The path to import scans from.
@@ -15,7 +15,8 @@ namespace DormeVik.Imaging.Base
         /// <summary>
         /// Initializes the folder browser dialog to set the path to import from.
         /// </summary>
-        public override void Initialize()
+        /// <returns>Whether a folder was chosen.</returns>
+        public override bool Initialize()
         {
             FolderBrowserDialog browser = new FolderBrowserDialog();
             browser.RootFolder = Environment.SpecialFolder.Desktop;
@@ -32,6 +33,8 @@ namespace DormeVik.Imaging.Base
             {
                 Path = null;
             }
+
+            return Path != null;
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
 
 namespace DormeVik.OMR
 {

@@ -3,7 +3,7 @@ using System.Drawing;
 using DormeVik.OMR;
 using DormeVik.OMR.Analysis;
 
-using Imaging = DormeVik.OMR.Imaging.Desktop;
+using Imaging = DormeVik.OMR.Imaging;
 
 namespace OmrScanner.ResponseEditor
 {

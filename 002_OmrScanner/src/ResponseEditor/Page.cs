@@ -43,16 +43,16 @@ namespace OmrScanner.ResponseEditor
             Bitmap stateBitmap = null;
 			switch (Document.State)
             {
-				case DormeVik.OMR.Analysis.OmrDocumentState.Verified:
+				case DormeVik.OMR.Analysis.OmrDocumentState.Processed:
 					stateBitmap = OmrScanner.Properties.Resources.check;
 					break;
-				case DormeVik.OMR.Analysis.OmrDocumentState.FailedToFindSpotsOrBubbles:
-				case DormeVik.OMR.Analysis.OmrDocumentState.FailedToFindTimingMarks:
-				case DormeVik.OMR.Analysis.OmrDocumentState.FailedToFindFiducials:
-                case DormeVik.OMR.Analysis.OmrDocumentState.FailedToFindQrCode:
+				case DormeVik.OMR.Analysis.OmrDocumentState.Unreadable:
+				case DormeVik.OMR.Analysis.OmrDocumentState.Blank:
+				case DormeVik.OMR.Analysis.OmrDocumentState.NotFound:
+                case DormeVik.OMR.Analysis.OmrDocumentState.Deleted:
                     stateBitmap = OmrScanner.Properties.Resources.error;
                     break;
-				case DormeVik.OMR.Analysis.OmrDocumentState.FailedVerification:
+				case DormeVik.OMR.Analysis.OmrDocumentState.PossibleErrorsFound:
 					stateBitmap = OmrScanner.Properties.Resources.warning;
 					break;
 			}

@@ -1,7 +1,7 @@
 using DormeVik.OMR;
 using DormeVik.OMR.Analysis;
 
-using Imaging = DormeVik.OMR.Imaging.Desktop;
+using Imaging = DormeVik.OMR.Imaging;
 
 namespace OmrScanner.ResponseEditor
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 
 namespace DormeVik.OMR.Printing
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using System.Text;
-using PdfSharp;
-using PdfSharp.Pdf;
-using PdfSharp.Drawing;
+using PdfSharpCore;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Drawing;
 using System.Drawing;
 
 namespace DormeVik.OMR.Printing
@@ -151,7 +151,7 @@ namespace DormeVik.OMR.Printing
                                 Settings.BubbleFont,
                                 Settings.BubbleBrush,
                                 rect,
-                                XStringFormat.Center);
+                                XStringFormats.Center);
 
                             XStringFormat format = new XStringFormat();
                             break;

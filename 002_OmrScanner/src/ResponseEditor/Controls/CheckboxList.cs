@@ -23,8 +23,8 @@ namespace OmrScanner.ResponseEditor.Controls
 
             switch (responseElement.State)
             {
-                case OmrElementState.ProcessedReview:
-                case OmrElementState.CorruptReview:
+                case OmrElementState.LightlyBubbled:
+                case OmrElementState.MultipleBubblesFound:
                     // Review states override UpdateColor's colour with an opaque pale yellow.
                     // Controls[0] is the number label when the question has a Number, otherwise
                     // the first checkbox.

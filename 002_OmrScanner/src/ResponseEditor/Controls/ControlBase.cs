@@ -80,7 +80,7 @@ namespace OmrScanner.ResponseEditor.Controls
         protected void ResetResultStates(bool valid)
         {
             Dictionary<string, OmrElementState> newResults = new Dictionary<string, OmrElementState>();
-            OmrElementState newState = valid ? OmrElementState.Valid : OmrElementState.Blank;
+            OmrElementState newState = valid ? OmrElementState.Processed : OmrElementState.Blank;
 
             foreach (string key in this.Element.States.Keys)
             {

@@ -20,8 +20,8 @@ namespace OmrScanner.ResponseEditor.Controls
 
             switch(responseElement.State)
             {
-                case OmrElementState.ProcessedReview:
-                case OmrElementState.CorruptReview:
+                case OmrElementState.LightlyBubbled:
+                case OmrElementState.MultipleBubblesFound:
                     // Review states override UpdateColor's colour with an opaque pale yellow.
                     this.cb.BackColor = Color.FromArgb(255, 255, 255, 96);
                     break;

@@ -19,8 +19,8 @@ namespace OmrScanner.ResponseEditor.Controls
             LoadResponse();
             UpdateColor();
 
-            // Only ProcessedReview is tinted here; CorruptReview is not.
-            if (responseElement.State == OmrElementState.ProcessedReview)
+            // Only LightlyBubbled is tinted here; MultipleBubblesFound is not.
+            if (responseElement.State == OmrElementState.LightlyBubbled)
                 this.tb.BackColor = Color.FromArgb(255, 255, 255, 96);
 
             this.tb.TextChanged += new EventHandler(tb_TextChanged);
