@@ -148,7 +148,9 @@ namespace OmrScanner
 
         private void ImageSource_OmrDocumentProcessed(object sender, OmrDocumentProcessedEventArgs e)
         {
-            DocumentResponses.Add(e.OmrResult);
+            // Pages are processed on worker threads of their own, so two can finish at once.
+            lock (DocumentResponses)
+                DocumentResponses.Add(e.OmrResult);
         }
 
         private void wpSettings_CloseFromNext(object sender, PageEventArgs e)

@@ -61,10 +61,11 @@ namespace DormeVik.OMR.Imaging
             for (int j = 0; j < frames; j++)
             {
                 // Each frame is saved to its own stream so the emitted bitmap holds one page,
-                // independent of the active frame.
+                // independent of the active frame. PNG keeps the page as it is, and Mono's
+                // GDI+ crashes when it encodes these frames as TIFF.
                 bitmap.SelectActiveFrame(System.Drawing.Imaging.FrameDimension.Page, j);
                 MemoryStream ms = new MemoryStream();
-                bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Tiff);
+                bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 // Handlers receive each frame before the next is selected, followed by one
                 // completion call.
                 AddBitmap((Bitmap)Image.FromStream(ms));
