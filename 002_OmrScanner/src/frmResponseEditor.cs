@@ -94,7 +94,7 @@ namespace OmrScanner
             this.Controls.Add(this.pnlPages);
             this.Font = new Font("Tahoma", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
             this.Name = "frmResponseEditor";
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Response Editor";
             this.Load += new EventHandler(this.frmResponseEditor_Load);
             this.ResumeLayout(false);
