@@ -139,6 +139,7 @@ namespace OmrScanner.Tests
 
                     w.ClickNext();
                     w.WaitForPage("wpClose");
+                    Assert.Equal("Done", w.Text("lblStatus"));
 
                     XmlElement ann = UploadedResponse(server, Ann);
                     Assert.Equal("B", Answer(ann, "q1", "B"));

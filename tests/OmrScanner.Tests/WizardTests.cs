@@ -43,7 +43,7 @@ namespace OmrScanner.Tests
         }
 
         [Fact]
-        public void Settings_page_refuses_an_empty_url_and_stays()
+        public void Settings_page_refuses_an_empty_url_and_Cancel_closes_the_wizard()
         {
             Ui.Run(() =>
             {
@@ -57,7 +57,10 @@ namespace OmrScanner.Tests
 
                     Assert.StartsWith("The URI entered is not valid", dialogs.Messages.Single());
                     Assert.Equal("wpSettings", w.Page);
-                    w.Form.Close();
+
+                    System.Windows.Forms.Button cancel = Ui.Field<System.Windows.Forms.Button>(w.Wizard, "btnCancel");
+                    cancel.PerformClick();
+                    Assert.True(w.Form.IsDisposed);
                 }
             });
         }
@@ -154,7 +157,6 @@ namespace OmrScanner.Tests
                 {
                     SavedConfiguration.Save(server.Url);
                     WizardDriver w = new WizardDriver();
-                    w.Form.WebService.Url = server.Url;
                     w.ClickNext();
                     Ui.WaitFor(() => w.Text("lblUpdateDescription") != "");
 
@@ -177,7 +179,6 @@ namespace OmrScanner.Tests
                     using (Dialogs dialogs = new Dialogs())
                     {
                         WizardDriver w = new WizardDriver();
-                        w.Form.WebService.Url = server.Url;
                         w.ClickNext();
                         w.WaitForPage("wpLogin");
 
@@ -208,7 +209,6 @@ namespace OmrScanner.Tests
                 {
                     SavedConfiguration.Save(server.Url, "teacher", "abcd efgh ijkl mnop");
                     WizardDriver w = new WizardDriver();
-                    w.Form.WebService.Url = server.Url;
                     w.ClickNext();
                     w.WaitForPage("wpScanType");
                     w.Form.Close();
@@ -220,7 +220,6 @@ namespace OmrScanner.Tests
                     using (Dialogs dialogs = new Dialogs())
                     {
                         WizardDriver w = new WizardDriver();
-                        w.Form.WebService.Url = server.Url;
                         w.ClickNext();
                         w.WaitForPage("wpLogin");
                         server.Dispose();
