@@ -581,8 +581,9 @@ namespace OmrScanner
 
                 // The labels are rewritten on every pass, so only the values after the last
                 // document matter. Errors go to the "with warnings" row and bad documents to
-                // "Unreadable or blank". For example, 7 Processed, 2 Unreadable and 1 PossibleErrorsFound show 7
-                // correct, 1 with warnings, 2 unreadable, 10 total, plus the error notice.
+                // "Unreadable or blank". For example, 7 Processed, 2 Unreadable and 1
+                // PossibleErrorsFound show 7 correct, 1 with warnings, 2 unreadable, 10 total,
+                // plus the error notice.
                 lblCorrectlyScanned.Text = correctCount.ToString();
                 lblIncorrectlyScanned.Text = badCount.ToString();
                 lblPossibleErrorsScanned.Text = errorCount.ToString();

@@ -16,8 +16,7 @@ namespace WIA
 {
     public enum WiaDeviceType
     {
-        UnspecifiedDeviceType = 0,
-        ScannerDeviceType = 1
+        UnspecifiedDeviceType = 0
     }
 
     public class Property

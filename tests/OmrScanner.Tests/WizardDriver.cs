@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Windows.Forms;
 using DormeVik.OMR.Analysis;
 using DormeVik.OMR.Imaging;
@@ -24,7 +25,14 @@ namespace OmrScanner.Tests
 
         public Wizard Wizard { get { return Control<Wizard>("wizard1"); } }
 
-        public string Page { get { return Wizard.CurrentPage.Name; } }
+        public string Page
+        {
+            get
+            {
+                PropertyInfo current = typeof(Wizard).GetProperty("CurrentPage", BindingFlags.Instance | BindingFlags.NonPublic);
+                return ((WizardPage)current.GetValue(Wizard)).Name;
+            }
+        }
 
         public T Control<T>(string name)
         {
@@ -61,7 +69,7 @@ namespace OmrScanner.Tests
 
         public void ClickLink(string name)
         {
-            typeof(frmWizard).GetMethod(name + "_LinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            typeof(frmWizard).GetMethod(name + "_LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(Form, new object[] { null, null });
         }
 

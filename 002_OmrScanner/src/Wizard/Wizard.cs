@@ -56,7 +56,7 @@ namespace Eduphoria.Windows.Controls.Wizard
             set { btnCancel.Enabled = value; }
         }
 
-        public WizardPage CurrentPage
+        private WizardPage CurrentPage
         {
             get { return m_currentpage ?? (Pages.Count > 0 ? Pages[0] : null); }
         }
