@@ -198,7 +198,7 @@ namespace OmrScanner.Tests
             System.IO.File.Delete(File);
             foreach (RegistryKey root in new[] { Registry.LocalMachine, Registry.CurrentUser })
                 root.DeleteSubKeyTree(@"Software\evrotra!, Inc.\PlainPaperScanner", false);
-            typeof(Configuration).GetField("m_currentconfiguration", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Forget();
         }
 
         /// <summary>
@@ -212,6 +212,14 @@ namespace OmrScanner.Tests
             Configuration.CurrentConfiguration.Username = username;
             Configuration.CurrentConfiguration.Password = password;
             Configuration.CurrentConfiguration.Save();
+            Forget();
+        }
+
+        /// <summary>
+        /// Drops the configuration held in memory, so the next read comes from what was saved.
+        /// </summary>
+        public static void Forget()
+        {
             typeof(Configuration).GetField("m_currentconfiguration", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
     }

@@ -85,7 +85,7 @@ namespace OmrScanner.Tests
                         w.Form.Close();
                     }
 
-                    typeof(Configuration).GetField("m_currentconfiguration", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                    SavedConfiguration.Forget();
                     WizardDriver restarted = new WizardDriver();
                     Assert.Equal("wpIntro", restarted.Page);
                     Assert.Equal(server.Url, restarted.Text("txtServerUrl"));
