@@ -121,7 +121,7 @@ namespace OmrScanner.Tests
         }
 
         [Fact]
-        public void Tiff_file_is_picked_at_the_scan_and_each_page_is_read_counted_and_uploaded()
+        public void Tiff_file_is_picked_at_each_scan_and_each_page_is_read_counted_and_uploaded()
         {
             using (AwareServer server = new AwareServer())
             {
@@ -150,8 +150,30 @@ namespace OmrScanner.Tests
                     Assert.Equal(2, server.Uploaded("attachment-*-q4.jpg").Length);
                     Assert.Single(server.Uploaded("attachment-*-" + Ann + "-q4.jpg"));
 
+                    // A second batch asks for its own file: here one page, Ben's sheet alone.
                     w.ClickBack();
                     Assert.Equal("wpScanInstructions", w.Page);
+                    string second = Path.Combine(Repo.TempFolder(), "ben.tif");
+                    using (Bitmap ben = new Bitmap(Repo.Data("sheet2.png")))
+                        ben.Save(second, System.Drawing.Imaging.ImageFormat.Tiff);
+                    using (new Dialogs(f => PickFileAndSayYes(f, second)))
+                        Scan(w);
+                    AssertCounts(w, 0, 1, 0, 1);
+                    w.ClickNext();
+                    w.WaitForPage("wpClose");
+                    XmlDocument result = new XmlDocument();
+                    result.Load(server.Uploaded("result-*.xml").Last());
+                    Assert.Equal(Ben, ((XmlElement)result.SelectSingleNode("/OmrResponses/OmrResponse")).GetAttribute("Barcode"));
+                    Assert.Single(result.SelectNodes("/OmrResponses/OmrResponse"));
+
+                    // No file picked: nothing is scanned, and the wizard says so.
+                    w.ClickBack();
+                    using (Dialogs dialogs = new Dialogs(f => DialogResult.Cancel))
+                    {
+                        Scan(w, "wpScanInstructions");
+                        Ui.WaitFor(() => dialogs.Messages.Count == 2);
+                        Assert.StartsWith("No test forms were scanned.", dialogs.Messages[1]);
+                    }
                     w.Form.Close();
                 });
             }

@@ -76,12 +76,13 @@ namespace DormeVik.OMR.Barcode
         private static void CalculateChecksumTable()
         {
             // 0x800 = 2048 entries, one for each 11-bit window value.
-            m_checksumtable = new string[0x800];
-            for (uint index = 0; index < m_checksumtable.Length; index++)
+            string[] table = new string[0x800];
+            for (uint index = 0; index < table.Length; index++)
             {
                 uint xorvalue = index ^ Polynomial;
-                m_checksumtable[index] = Convert.ToString((long)xorvalue, 2).PadLeft(11, '0');
+                table[index] = Convert.ToString((long)xorvalue, 2).PadLeft(11, '0');
             }
+            m_checksumtable = table;
         }
     }
 

@@ -1,16 +1,18 @@
+using System;
 using System.Windows.Forms;
 
 namespace DormeVik.OMR.Imaging
 {
     /// <summary>
-    /// Imports the pages of a multi-page TIFF file that the user picks when scanning starts.
+    /// Imports the pages of a multi-page TIFF file that the user picks each time scanning starts.
     /// </summary>
     public class TIFFScanner : TIFFImageSource
     {
         /// <summary>
-        /// Lets the user pick the TIFF file and loads it; false when none is picked.
+        /// Lets the user pick the TIFF file and imports its pages; with none picked, scanning
+        /// finishes without a page.
         /// </summary>
-        public override bool Initialize()
+        public override void Scan(IntPtr handle)
         {
             using (OpenFileDialog dialog = new OpenFileDialog())
             {
@@ -18,12 +20,20 @@ namespace DormeVik.OMR.Imaging
                 dialog.Filter = "TIFF files (*.tif;*.tiff)|*.tif;*.tiff|All files (*.*)|*.*";
 
                 if (dialog.ShowDialog() != DialogResult.OK)
-                    return false;
+                {
+                    FinishedScanning();
+                    return;
+                }
 
                 LoadImage(dialog.FileName);
             }
 
-            return true;
+            base.Scan(handle);
         }
+
+        /// <summary>
+        /// The file dialog must be shown on the wizard's thread.
+        /// </summary>
+        public override bool UseMultiThreadedScanning => false;
     }
 }
