@@ -82,7 +82,8 @@ namespace OmrScanner
             RegistryKey config = GetRegistryConfigurationKey(false);
             if (config != null)
             {
-                return (string)config.GetValue("Configuration");
+                using (config)
+                    return (string)config.GetValue("Configuration");
             }
 
             return null;
@@ -105,6 +106,7 @@ namespace OmrScanner
             //second: save the config in the registry
             RegistryKey configk = GetRegistryConfigurationKey(true);
             configk.SetValue("Configuration", config, RegistryValueKind.String); 
+            configk.Close();
         }       
 
         private static RegistryKey GetRegistryConfigurationKey(bool forSave)

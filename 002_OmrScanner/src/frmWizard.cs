@@ -249,7 +249,7 @@ namespace OmrScanner
         /// <summary>
         /// The update check starts from Paint so the check page is drawn before the status request
         /// blocks. wpCheckChecking stops repaints from starting it again. Both flags are cleared
-        /// only after a "Success" status has been handled.
+        /// once the check has ended, whatever its outcome, so the next visit checks again.
         /// </summary>
         private void wpCheck_Paint(object sender, PaintEventArgs e)
         {
@@ -361,6 +361,8 @@ namespace OmrScanner
 
             // This is reached when Status is not exactly "Success" or when anything above throws,
             // including a missing version node. Either way the wizard moves past the check page.
+            wpCheckingEnabled = false;
+            wpCheckChecking = false;
             wizard1.Next();
         }
 
@@ -486,7 +488,7 @@ namespace OmrScanner
         {
             if (ImageSource != null)
             {
-                wizard1.Next();
+                wizard1.Back();
             }
         }
 
@@ -628,21 +630,35 @@ namespace OmrScanner
 
             // Responses are posted before any image. Each free-response image is then sent keyed
             // by the document barcode and the element Id.
-            WebService.PostOmrDocumentResponses(DocumentResponses);
-
-            foreach (OmrAnalysisDocument response in DocumentResponses)
+            try
             {
-                foreach (OmrAnalysisElement element in response.Elements)
+                WebService.PostOmrDocumentResponses(DocumentResponses);
+
+                foreach (OmrAnalysisDocument response in DocumentResponses)
                 {
-                    foreach (OmrAnalysisElementResult result in element.Results)
+                    foreach (OmrAnalysisElement element in response.Elements)
                     {
-                        if (result is FreeResponseResult)
+                        foreach (OmrAnalysisElementResult result in element.Results)
                         {
-                            var freeResponse = (FreeResponseResult)result;
-                            WebService.PostOmrImageAttachment(response.Barcode, element.Id, freeResponse.Image);
+                            if (result is FreeResponseResult)
+                            {
+                                var freeResponse = (FreeResponseResult)result;
+                                WebService.PostOmrImageAttachment(response.Barcode, element.Id, freeResponse.Image);
+                            }
                         }
                     }
                 }
+            }
+            catch (Exception x)
+            {
+                // A failed upload keeps the batch; Back and then Next send it again.
+                this.BeginInvoke(new MethodInvoker(delegate
+                {
+                    lblStatus.Text = "Upload failed";
+                    wizard1.BackEnabled = true;
+                    MessageBox.Show(String.Format("Please make sure your connection information is correct.\r\n\r\n{0}", x.Message));
+                }));
+                return;
             }
 
             // The collection is emptied after upload so Back from the close page starts a new
@@ -817,6 +833,7 @@ namespace OmrScanner
             editor.DocumentResponses = DocumentResponses;
             editor.WebService = WebService;
             editor.ShowDialog(this);
+            editor.Dispose();
         }
 
         private void lnkDownloadUpdate_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

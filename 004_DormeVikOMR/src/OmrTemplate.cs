@@ -10,9 +10,9 @@ namespace DormeVik.OMR
         public OmrTemplate(XmlDocument doc)
         {
             XmlTemplate = doc;
-            // Every child must be an XmlElement; a comment or text node under the root makes this
-            // cast throw.
-            foreach (XmlElement xmlElement in doc.DocumentElement.ChildNodes)
+            // Every element under the root is a template element; comments and text are passed
+            // over.
+            foreach (XmlElement xmlElement in doc.DocumentElement.SelectNodes("*"))
             {
                 Elements.Add(new OmrElement(xmlElement));
             }

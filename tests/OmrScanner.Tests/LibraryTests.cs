@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using DormeVik.OMR;
 using DormeVik.OMR.Analysis;
@@ -59,6 +61,7 @@ namespace OmrScanner.Tests
             template.Fields.AddKey("Student");
             template.Fields.AddKey("Period");
             template.Render();
+            template.Elements[0].XmlElement.AppendChild(template.XmlTemplate.CreateComment("checked"));
 
             OmrDocument document = new OmrDocument { Template = template };
             document.Fields.Add("Student", "Cam Diaz");
@@ -69,6 +72,7 @@ namespace OmrScanner.Tests
 
             string folder = Repo.TempFolder();
             string pdf = Path.Combine(folder, "sheets.pdf");
+            report.SaveToStream();
             using (FileStream file = File.Create(pdf))
                 report.SaveToStream().CopyTo(file);
 
@@ -102,6 +106,46 @@ namespace OmrScanner.Tests
                 Assert.Equal("47.", new OmrVerifier().ResponsesToString(document.Elements.FindById("q3").Responses));
                 Assert.Single(document.Elements.FindById("q4").Results);
             }
+
+            // The joined digits are read with a point before the decimals, whatever the culture.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(4.5, new OmrVerifier().ResponsesToDouble("4.5"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void Scanner_reads_each_page_with_the_settings_it_was_given_before_the_scan()
+        {
+            DormeVik.OMR.Analysis.OmrScanner scanner = new DormeVik.OMR.Analysis.OmrScanner(new DormeVik.OMR.Imaging.TIFFImageSource(Repo.Data("sheet1.png")), new OmrWebService());
+            scanner.Settings = new Settings { ScanningResolution = 120 };
+            Bitmap processed = null;
+            bool completed = false;
+            scanner.OmrDocumentProcessed += (s, e) => processed = e.ProcessedBitmap;
+            scanner.ScanningCompleted += (s, e) => completed = true;
+
+            Assert.True(scanner.Initialize());
+            scanner.Scan(IntPtr.Zero);
+            Ui.WaitFor(() => completed);
+
+            Assert.Equal(900, processed.Width);
+        }
+
+        [Fact]
+        public void Barcode_field_extended_later_takes_bits_that_no_other_field_holds()
+        {
+            DormeVik.OMR.Barcode.Barcode barcode = new DormeVik.OMR.Barcode.Barcode();
+            barcode.Fields.AddBits("PageNumber", 2);
+            barcode.Fields.Add("Form", 3);
+
+            int[] bits = barcode.Fields.Values.SelectMany(f => f.BitIndexes).ToArray();
+            Assert.Equal(16, bits.Distinct().Count());
         }
 
         [Fact]
@@ -114,6 +158,12 @@ namespace OmrScanner.Tests
 
             TemplateCache cache = new TemplateCache();
             Assert.Equal(OmrDocumentState.Unreadable, Read(new Bitmap(850, 1100), cache).State);
+            Assert.Null(cache.AskedFor);
+
+            // A page cut down to its guides has no corners to correct from.
+            Bitmap cropped = new Bitmap(Repo.Data("sheet1.png")).Clone(new Rectangle(75, 75, 1125, 1500), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            cache = new TemplateCache();
+            Assert.Equal(OmrDocumentState.Unreadable, Read(cropped, cache).State);
             Assert.Null(cache.AskedFor);
         }
 

@@ -115,6 +115,10 @@ namespace OmrScanner.Tests
 
                     Assert.Equal("wpScanInstructions", w.Page);
                     Assert.IsType<TWAINScanner>(w.Form.ImageSource);
+
+                    // Back passes over the scan-type page, as Next does once a source is chosen.
+                    w.ClickBack();
+                    Assert.Equal("wpLogin", w.Page);
                     w.Form.Close();
                 });
             }
@@ -180,7 +184,7 @@ namespace OmrScanner.Tests
         }
 
         [Fact]
-        public void Folder_of_png_files_is_read_and_a_page_without_a_sheet_counts_as_unreadable()
+        public void Folder_of_png_files_is_read_a_page_without_a_sheet_is_unreadable_and_a_failed_upload_keeps_the_batch()
         {
             using (AwareServer server = new AwareServer())
             {
@@ -198,6 +202,19 @@ namespace OmrScanner.Tests
                     using (new Dialogs(f => DialogResult.Yes))
                         Scan(w);
                     AssertCounts(w, 1, 0, 1, 2);
+
+                    // An upload that can't reach the server says so and keeps the batch.
+                    server.Dispose();
+                    using (Dialogs dialogs = new Dialogs())
+                    {
+                        w.ClickNext();
+                        Ui.WaitFor(() => dialogs.Messages.Count == 1);
+                        Assert.StartsWith("Please make sure your connection information is correct.", dialogs.Messages[0]);
+                    }
+                    Assert.Equal("wpUpload", w.Page);
+                    Assert.Equal("Upload failed", w.Text("lblStatus"));
+                    Assert.True(w.Wizard.BackEnabled);
+                    Assert.Equal(2, Ui.Field<OmrAnalysisDocuments>(w.Form, "DocumentResponses").Count);
                     w.Form.Close();
                 });
             }
@@ -316,7 +333,9 @@ namespace OmrScanner.Tests
                         Assert.Equal("A", Ui.Find<CheckBox>(editor).Single(c => c.Checked).Text);
                         Ui.Find<ComboBox>(Ui.Find<DropDownList>(editor).Single()).Single().Text = "B";
                         Assert.Equal(OmrDocumentState.PossibleErrorsFound, ben.State);
-                        Ui.Find<System.Windows.Forms.TextBox>(Ui.Find<ResponseEditor.Controls.TextBox>(editor).Single()).Single().Text = "12";
+                        System.Windows.Forms.TextBox number = Ui.Find<System.Windows.Forms.TextBox>(Ui.Find<ResponseEditor.Controls.TextBox>(editor).Single()).Single();
+                        number.Text = "3000000";
+                        number.Text = "-12.5";
                         return DialogResult.OK;
                     }))
                     {
@@ -329,8 +348,10 @@ namespace OmrScanner.Tests
                     w.WaitForPage("wpClose");
                     XmlElement uploaded = UploadedResponse(server, Ben);
                     Assert.Equal("B", Answer(uploaded, "q2"));
+                    Assert.Equal("-", Answer(uploaded, "q3", "X+-"));
                     Assert.Equal("1", Answer(uploaded, "q3", "X1"));
                     Assert.Equal("2", Answer(uploaded, "q3", "X0"));
+                    Assert.Equal("5", Answer(uploaded, "q3", "X-1"));
                     w.Form.Close();
                 });
             }

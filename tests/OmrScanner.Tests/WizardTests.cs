@@ -169,6 +169,34 @@ namespace OmrScanner.Tests
         }
 
         [Fact]
+        public void Update_check_that_fails_moves_on_and_checks_again_on_the_next_visit()
+        {
+            using (AwareServer server = new AwareServer())
+            {
+                Ui.Run(() =>
+                {
+                    SavedConfiguration.Save(server.Url);
+                    using (Dialogs dialogs = new Dialogs())
+                    {
+                        WizardDriver w = new WizardDriver();
+                        server.Dispose();
+                        w.ClickNext();
+                        w.WaitForPage("wpLogin");
+                        Assert.Equal("Could not check for updated version.", dialogs.Messages.Single());
+
+                        w.ClickBack();
+                        w.ClickBack();
+                        Assert.Equal("wpIntro", w.Page);
+                        w.ClickNext();
+                        w.WaitForPage("wpLogin");
+                        Assert.Equal(2, dialogs.Messages.Count);
+                        w.Form.Close();
+                    }
+                });
+            }
+        }
+
+        [Fact]
         public void Login_rejects_a_wrong_password_then_logs_in_and_loads_the_profiles()
         {
             using (AwareServer server = new AwareServer())

@@ -180,9 +180,9 @@ namespace DormeVik.OMR.Imaging
                 m_twain.SetCapItems(32950, 3);
             }
             m_twain.IfAutoFeed = true;
-            // This runs after the iNSIGHT block, so its IfAutoBright = false is always overridden
-            // here.
-            m_twain.IfAutoBright = true;
+            // Auto brightness is on for every model but the iNSIGHT 20 series, whose block above
+            // turned it off.
+            m_twain.IfAutoBright = !SourceName.Contains("iNSIGHT 20");
             m_twain.PageSize = (short)Dynamsoft.TWAIN.Enums.TWElementsSize.TWSS_USLETTER;
             m_twain.SetCapItems(4424, 1);
 

@@ -15,10 +15,12 @@ namespace DormeVik.OMR.Imaging
             if (m_propertyitem == null)
             {
                 System.Reflection.Assembly aa = System.Reflection.Assembly.GetExecutingAssembly();
-                System.IO.Stream strm = aa.GetManifestResourceStream("DormeVik.OMR.Imaging.blank.png");
-                System.Drawing.Image im = System.Drawing.Image.FromStream(strm);
-                // Assumes the embedded image carries at least one property item.
-                m_propertyitem = im.PropertyItems[0];
+                using (System.IO.Stream strm = aa.GetManifestResourceStream("DormeVik.OMR.Imaging.blank.png"))
+                using (System.Drawing.Image im = System.Drawing.Image.FromStream(strm))
+                {
+                    // Assumes the embedded image carries at least one property item.
+                    m_propertyitem = im.PropertyItems[0];
+                }
             }
             return m_propertyitem;
         }

@@ -20,8 +20,7 @@ namespace DormeVik.OMR.Imaging
         int m_brightness = 0;
         int m_contrast = 0;
         /// <summary>
-        /// Default data type 2; SetDeviceProperties writes a literal 2 for Data Type regardless of
-        /// this field.
+        /// Default data type 2; SetDeviceProperties writes it for Data Type.
         /// </summary>
         int m_datatype = 2;
         int m_verticalresolution = 100;
@@ -109,7 +108,7 @@ namespace DormeVik.OMR.Imaging
             SetItemProperty("Horizontal Extent", HorizontalSize);
             SetItemProperty("Vertical Extent", VerticalSize);
 
-            SetItemProperty("Data Type", 2);
+            SetItemProperty("Data Type", DataType);
             SetItemProperty("Media Type", 2);
             SetItemProperty("Brightness", Brightness);
             SetItemProperty("Contrast", Contrast);
@@ -168,8 +167,11 @@ namespace DormeVik.OMR.Imaging
 
         public Bitmap GetNextImage()
         {
-            // Allows scanning without a prior Initialize, as long as a device was assigned.
+            // Allows scanning without a prior Initialize, as long as a device was assigned; with
+            // none there is no page to return.
             if (m_wiadevice == null)
+                return null;
+            if (WIAItem == null)
             {
                 InitializeScanner();
 

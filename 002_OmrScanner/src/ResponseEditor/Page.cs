@@ -60,8 +60,16 @@ namespace OmrScanner.ResponseEditor
 			// Icon lands in the lower-right corner, over the frame.
 			graphics.DrawImage(stateBitmap, new Rectangle(114, 152, 24, 24));
 			graphics.Dispose();
+			pictureTemplate.Dispose();
+			pageFrameLeft.Dispose();
+			pageFrameRight.Dispose();
+			pageFrame.Dispose();
 
+			// The thumbnail it replaces is released once the new one is shown.
+			Image previous = Image;
 			Image = image;
+			if (previous != null)
+				previous.Dispose();
 		}
 
 		public DormeVik.OMR.Analysis.OmrAnalysisDocument Document { get; set; }

@@ -89,12 +89,15 @@ namespace DormeVik.OMR.Analysis
 
             Lock();
 
-            // FindCorners' result is ignored; when a guide is missing, the corners keep -1 values
-            // and the remap below may read outside the image and throw.
-            FindCorners();
+            // When a guide is missing, or is followed to the edge of the image, there are no
+            // corners to remap from, so the page is treated as a failed correction.
+            bool cornersFound = FindCorners();
 
             try
             {
+                if (!cornersFound)
+                    throw new FormatException("Could not find the page guides.");
+
                 FixImageDistortion();
             }
             catch
@@ -102,6 +105,7 @@ namespace DormeVik.OMR.Analysis
                 // On failure the output is set to null, and PreProcessImage passes that null on as
                 // "no usable page".
                 Unlock();
+                WorkingOutputBitmap.Dispose();
                 WorkingOutputBitmap = null;
                 return;
             }
@@ -266,8 +270,8 @@ namespace DormeVik.OMR.Analysis
                 }
             }
 
-            // If the search depth was exceeded
-            if (MaxGuideDepthExceeded)
+            // If the search depth was exceeded before a guide was found
+            if (!Done)
             {
                 return -1;
             }

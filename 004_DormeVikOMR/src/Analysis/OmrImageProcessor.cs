@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Security;
 using System.Text;
 using DormeVik.OMR.Barcode;
 using DormeVik.OMR.Imaging;
@@ -42,7 +43,7 @@ namespace DormeVik.OMR.Analysis
         /// <returns></returns>
         public OmrAnalysisDocument ProcessImage(Bitmap inputBitmap)
         {
-            Barcode.Barcode barcode = new Barcode.Barcode();
+            Barcode.Barcode barcode = null;
             OmrImageAnalyzer omrAnalyzer = new OmrImageAnalyzer();
             Bitmap PrepedBitmap = null;
             string barcodeHex = null;
@@ -131,17 +132,20 @@ namespace DormeVik.OMR.Analysis
                 if ((ScannerProfiles.SelectedProfile != null) && (ScannerProfiles.SelectedProfile.XmlNode != null))
                 {
                     XmlElement xmlNode = (XmlElement)ScannerProfiles.SelectedProfile.XmlNode;
-                    xmlNode.SetAttribute("MachineName", machineName);
-                    xmlNode.SetAttribute("ScannerName", scannerName);
-                    xmlNode.SetAttribute("PlainPaperScannerVersion", scannerVersion);
+                    // Pages are processed on threads of their own, and they share this node.
+                    lock (xmlNode)
+                    {
+                        xmlNode.SetAttribute("MachineName", machineName);
+                        xmlNode.SetAttribute("ScannerName", scannerName);
+                        xmlNode.SetAttribute("PlainPaperScannerVersion", scannerVersion);
 
-                    SetMetadata(bitmap, customXmlMeta, xmlNode.OuterXml);
+                        SetMetadata(bitmap, customXmlMeta, xmlNode.OuterXml);
+                    }
                 }
                 else
                 {
-                    // The values are placed in the XML string without escaping, so a quote in a
-                    // name would produce broken XML.
-                    string xmlStr = $"<ScannerProfile MachineName=\"{machineName}\" ScannerName=\"{scannerName}\" PlainPaperScannerVersion=\"{scannerVersion}\"/>";
+                    // The values are escaped, so a quote or ampersand in a name keeps the XML whole.
+                    string xmlStr = $"<ScannerProfile MachineName=\"{SecurityElement.Escape(machineName)}\" ScannerName=\"{SecurityElement.Escape(scannerName)}\" PlainPaperScannerVersion=\"{SecurityElement.Escape(scannerVersion)}\"/>";
                     SetMetadata(bitmap, customXmlMeta, xmlStr);
                 }
             }

@@ -142,8 +142,6 @@ namespace DormeVik.OMR.Analysis
             // Sets the culture only on the constructing thread; the worker threads below set it
             // for themselves.
             Thread.CurrentThread.CurrentCulture =System.Globalization.CultureInfo.InvariantCulture;
-
-            _omrImageProcessor = new OmrImageProcessor(this);
         }
 
         /// <summary>
@@ -159,6 +157,9 @@ namespace DormeVik.OMR.Analysis
 
             // Pass settings to the image source
             ImageSource.Settings = Settings;
+
+            // The image processor takes the settings and the source's name as they are now
+            _omrImageProcessor = new OmrImageProcessor(this);
 
             // With multi-threaded scanning, the scan runs on a new thread, and the window handle
             // is replaced with IntPtr.Zero.
@@ -246,6 +247,10 @@ namespace DormeVik.OMR.Analysis
 
             // Write out the image
             correction.OutputBitmap.Save(@"C:\distortionoutput.jpg", ImageFormat.Jpeg);
+            correction.OutputBitmap.Dispose();
+            preprocessor.OutputBitmap.Dispose();
+            preprocessor.InputBitmap.Dispose();
+            inputBitmap.Dispose();
         }
 
         /// <summary>
@@ -276,6 +281,6 @@ namespace DormeVik.OMR.Analysis
             }
         }
 
-        private readonly OmrImageProcessor _omrImageProcessor;
+        private OmrImageProcessor _omrImageProcessor;
     }
 }

@@ -1,6 +1,7 @@
 namespace DormeVik.OMR.Analysis
 {
     using System;
+    using System.Globalization;
     using System.Text;
     using System.Collections.Generic;
 
@@ -144,12 +145,13 @@ namespace DormeVik.OMR.Analysis
         }
 
         /// <summary>
-        /// Parses with the current culture's number format; null means the text is not a number.
+        /// Parses with the invariant number format, as ResponsesToString puts a point before the
+        /// decimals whatever the culture; null means the text is not a number.
         /// </summary>
         public Double? ResponsesToDouble(string result)
         {
             double value;
-            if (Double.TryParse(result, out value))
+            if (Double.TryParse(result, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }

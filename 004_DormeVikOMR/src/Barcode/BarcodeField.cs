@@ -66,9 +66,12 @@ namespace DormeVik.OMR.Barcode
             AddBits(fieldName, bits, isBaseField);
         }
 
+        /// <summary>
+        /// The bits are drawn from the same end of the vector as the field's own.
+        /// </summary>
         public void AddBits(string fieldName, int bits)
         {
-            AddBits(fieldName, bits, false);
+            AddBits(fieldName, bits, ContainsKey(fieldName) && this[fieldName].IsBaseField);
         }
 
         /// <summary>

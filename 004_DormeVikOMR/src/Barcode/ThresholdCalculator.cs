@@ -34,9 +34,9 @@ namespace DormeVik.OMR.Barcode
 
             int diff = max - min;
             // A flat window, spread under 10, is treated as one block. For example, min 40 and max
-            // 45 give 50, so every sample reads as dark.
+            // 45 give 50, so every sample reads as dark; near white the threshold stops at 255.
             if (diff < MinimumDifference) // Then we are basically within a single block - the average will be okay
-                return (byte)(min + MinimumDifference); // So for example, if there is no difference in either, artificially make both black.
+                return (byte)System.Math.Min(min + MinimumDifference, 255); // So for example, if there is no difference in either, artificially make both black.
             else
                 return (byte)((max + min) / 2);
 

@@ -41,7 +41,7 @@ namespace DormeVik.OMR.Imaging
             ((System.ComponentModel.ISupportInitialize)(TWAIN)).EndInit();
 
         }
-        public override void Initialize()
+        public override bool Initialize()
         {
             // The TWAIN log is written next to the application, whatever the current directory is.
             TWAIN.InitializeLogging(AppDomain.CurrentDomain.BaseDirectory + "TwainLog.txt");
@@ -52,7 +52,7 @@ namespace DormeVik.OMR.Imaging
             if (!TWAIN.TwainInstalled)
             {
                 MessageBox.Show("TWAIN is not installed correctly on this system.");
-                return;
+                return false;
             }
 
             TWAIN.SelectScanner();
@@ -66,6 +66,7 @@ namespace DormeVik.OMR.Imaging
                 //Load Capabilities from Node
                 LoadTWAINSettings(ScannerProfiles.SelectedProfile.XmlNode);
             }
+            return true;
         }
         /// <summary>
         /// Copies each attribute of the TWAIN node onto the public property of the same name,
@@ -159,9 +160,10 @@ namespace DormeVik.OMR.Imaging
                 TWAIN.NegotiateCapability(32950L, 3);
             }
             TWAIN.NegotiateCapability(Capabilities.CapAutoFeed, true);
-            // Auto brightness is negotiated as on here for every model, after the iNSIGHT branch
-            // turned it off, so this later setting comes last.
-            TWAIN.NegotiateCapability(Capabilities.ICapAutoBright, 1);
+            // Auto brightness is negotiated as on for every model but the iNSIGHT 20 series, whose
+            // branch above turned it off.
+            if (!SourceName.Contains("iNSIGHT 20"))
+                TWAIN.NegotiateCapability(Capabilities.ICapAutoBright, 1);
             TWAIN.NegotiateCapability(Capabilities.ICapNoiseFilter, 1);
             TWAIN.PaperSize = PaperSizes.USLetter;
             TWAIN.Resolution = Resolution;
@@ -217,8 +219,11 @@ namespace DormeVik.OMR.Imaging
             {
                 TWAIN.MaxPages = 500;
 
-                // These handlers are attached again on every call in feeder mode and are never
-                // removed, so repeated scans add more subscriptions.
+                // Each call in feeder mode first removes the handlers an earlier scan attached, so
+                // every page and the completion are handled once.
+                TWAIN.PageScanned -= new TwainControl.PageScannedHandler(TWAIN_PageScanned);
+                TWAIN.ScanComplete -= new TwainControl.ScanCompleteHandler(TWAIN_ScanComplete);
+                TWAIN.ScanCancelled -= new TwainControl.ScanCancelledHandler(TWAIN_ScanCancelled);
                 TWAIN.PageScanned += new TwainControl.PageScannedHandler(TWAIN_PageScanned);
                 TWAIN.ScanComplete += new TwainControl.ScanCompleteHandler(TWAIN_ScanComplete);
                 TWAIN.ScanCancelled += new TwainControl.ScanCancelledHandler(TWAIN_ScanCancelled);

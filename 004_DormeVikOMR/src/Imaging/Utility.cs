@@ -20,11 +20,12 @@ namespace DormeVik.OMR.Imaging
             {
                 // Load the blank image embedded in this assembly
                 Assembly imagingAssembly = Assembly.GetExecutingAssembly();
-                Stream stream = imagingAssembly.GetManifestResourceStream("DormeVik.OMR.Imaging.blank.png");
-                Image bitmap = Image.FromStream(stream);
-
-                // Get a valid property item
-                m_propertyitem = bitmap.PropertyItems[0];
+                using (Stream stream = imagingAssembly.GetManifestResourceStream("DormeVik.OMR.Imaging.blank.png"))
+                using (Image bitmap = Image.FromStream(stream))
+                {
+                    // Get a valid property item
+                    m_propertyitem = bitmap.PropertyItems[0];
+                }
             }
 
             return m_propertyitem;

@@ -42,8 +42,9 @@ namespace DormeVik.OMR.Imaging
         {
         }
 
-        public override void Initialize()
+        public override bool Initialize()
         {
+            return true;
         }
 
         /// <summary>
@@ -86,11 +87,11 @@ namespace DormeVik.OMR.Imaging
         {
             // Write out properties
             // Write the item properties
-            StreamWriter sw = new StreamWriter(filename);
+            using StreamWriter sw = new StreamWriter(filename);
             sw.Write("Device ID: " + m_wiadevice.DeviceID + "\r\n");
             // Each value is written as a string first. If that cast throws, it is written as an
             // int. A value that is neither type escapes this loop, because only the second catch
-            // level below guards the device properties.
+            // level below guards the device properties; the writer is closed all the same.
             foreach (WIA.Property p in m_wiadevice.GetItem(MainItemID).Properties)
             {
                 try
@@ -135,8 +136,8 @@ namespace DormeVik.OMR.Imaging
             sw.Close();
         }
         /// <summary>
-        /// Maps WIA node attributes onto same-named properties. Most of them here are read-only, so
-        /// SetValue fails and every failure is logged through WriteException.
+        /// Maps WIA node attributes onto same-named properties. A name or value that fails is logged
+        /// through WriteException.
         /// </summary>
         void LoadWIASettings(XmlNode scannerNode)
         {
@@ -175,36 +176,43 @@ namespace DormeVik.OMR.Imaging
         public int HorizontalResolution
         {
             get { return m_horizontalresolution; }
+            set { m_horizontalresolution = value; }
         }
 
         public int Brightness
         {
             get { return m_brightness; }
+            set { m_brightness = value; }
         }
 
         public int Contrast
         {
             get { return m_contrast; }
+            set { m_contrast = value; }
         }
 
         public int DataType
         {
             get { return m_datatype; }
+            set { m_datatype = value; }
         }
 
         public int VerticalResolution
         {
             get { return m_verticalresolution; }
+            set { m_verticalresolution = value; }
         }
 
         public double PageWidth
         {
             get { return m_pagewidth; }
+            set { m_pagewidth = value; }
         }
 
         public double PageHeight
         {
             get { return m_pageheight; }
+            set { m_pageheight = value; }
         }
 
         public int HorizontalSize

@@ -28,8 +28,9 @@ namespace DormeVik.OMR.Imaging
         {
         }
 
-        public override void Initialize()
+        public override bool Initialize()
         {
+            return true;
         }
 
         public override void Scan(IntPtr handle)
@@ -88,7 +89,7 @@ namespace DormeVik.OMR.Imaging
             }
             SetItemProperty("Horizontal Extent", HorizontalSize);
             SetItemProperty("Vertical Extent", VerticalSize);
-            SetItemProperty("Data Type", 2);
+            SetItemProperty("Data Type", DataType);
             SetItemProperty("Media Type", 2);
             SetItemProperty("Brightness", Brightness);
             SetItemProperty("Contrast", Contrast);
@@ -154,6 +155,9 @@ namespace DormeVik.OMR.Imaging
             {
                 InitializeScanner();
             }
+            // A cancelled or failed device selection ends the scan as an empty feeder does.
+            if (m_wiadevice == null)
+                return null;
             // Properties are applied again before every page.
             SetDeviceProperties();
 

@@ -16,6 +16,7 @@ namespace DormeVik.OMR.Printing
         public PdfDocument Render()
         {
             PdfDocument = new PdfDocument();
+            TemplateCache.Clear();
             PdfDocument.Info.Title = "evrotra! DormeVik:answerdocument";
             // Settings are shared by reference with both renderers.
             PdfDocument.Options.NoCompression = true;
@@ -28,8 +29,8 @@ namespace DormeVik.OMR.Printing
             foreach (OmrDocument omrDoc in OmrDocuments)
             {
                 // Templates are rendered once per MD5 hash into this PdfDocument's forms and
-                // reused for later documents; the cache is not cleared between Render calls, so
-                // forms from an earlier PdfDocument could be returned.
+                // reused for later documents; the cache is cleared at each Render, as the forms
+                // belong to the PdfDocument they were rendered into.
                 OmrPdfTemplate omrPdf = GetRenderedTemplate(omrDoc.Template);
 
                 for (int i = 0; i < omrPdf.Count; i++)

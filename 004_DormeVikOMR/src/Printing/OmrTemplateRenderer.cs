@@ -70,8 +70,8 @@ namespace DormeVik.OMR.Printing
                     template.Add(form);
                 }
                 
-                // Iterate through the elements in the element
-                foreach (System.Xml.XmlElement ele in element.XmlElement.ChildNodes)
+                // Iterate through the elements in the element, passing over comments and text
+                foreach (System.Xml.XmlElement ele in element.XmlElement.SelectNodes("*"))
                 {
                     // Child offsets are in inches relative to the element position; missing
                     // attributes default to 0.

@@ -88,16 +88,17 @@ namespace OmrScanner.ResponseEditor.Controls
                     this.Element.Responses.Add("X+-", "-");
 
                 // Example: 1234.567 gives X3=1, X2=2, X1=3, X0=4, X-1=5, X-2=6, X-3=7. Digits
-                // above thousands and below thousandths are dropped, so 12345 gives X3=2. Once
-                // value*1000 exceeds Int32.MaxValue (from 2147483.648 upward), the int cast throws
-                // OverflowException.
-                int thousands = (int)Math.Floor(value / 1000) % 10;
-                int hundreds = (int)Math.Floor(value / 100) % 10;
-                int tens = (int)Math.Floor(value / 10) % 10;
-                int ones = (int)Math.Floor(value) % 10;
-                int tenths = (int)Math.Floor(value * 10) % 10;
-                int hundredths = (int)Math.Floor(value * 100) % 10;
-                int thousandths = (int)Math.Floor(value * 1000) % 10;
+                // above thousands and below thousandths are dropped, so 12345 gives X3=2. The
+                // digits are those of the magnitude, the sign having its own response, and each is
+                // taken before the int cast, so no size of number overflows it.
+                value = Math.Abs(value);
+                int thousands = (int)(Math.Floor(value / 1000) % 10);
+                int hundreds = (int)(Math.Floor(value / 100) % 10);
+                int tens = (int)(Math.Floor(value / 10) % 10);
+                int ones = (int)(Math.Floor(value) % 10);
+                int tenths = (int)(Math.Floor(value * 10) % 10);
+                int hundredths = (int)(Math.Floor(value * 100) % 10);
+                int thousandths = (int)(Math.Floor(value * 1000) % 10);
 
                 this.Element.Responses.Add("X3", thousands.ToString());
                 this.Element.Responses.Add("X2", hundreds.ToString());
