@@ -54,13 +54,13 @@ namespace DormeVik.OMR
 
         public static XmlElement AddLine(this XmlElement parentNode, double x1, double y1, double x2, double y2)
         {
-            XmlElement freeResponseElement = parentNode.OwnerDocument.CreateElement("Line");
-            freeResponseElement.SetAttribute("X1", x1.ToString());
-            freeResponseElement.SetAttribute("Y1", y1.ToString());
-            freeResponseElement.SetAttribute("X2", x2.ToString());
-            freeResponseElement.SetAttribute("Y2", y2.ToString());
-            parentNode.AppendChild(freeResponseElement);
-            return freeResponseElement;
+            XmlElement lineElement = parentNode.OwnerDocument.CreateElement("Line");
+            lineElement.SetAttribute("X1", x1.ToString());
+            lineElement.SetAttribute("Y1", y1.ToString());
+            lineElement.SetAttribute("X2", x2.ToString());
+            lineElement.SetAttribute("Y2", y2.ToString());
+            parentNode.AppendChild(lineElement);
+            return lineElement;
         }
         #endregion
 

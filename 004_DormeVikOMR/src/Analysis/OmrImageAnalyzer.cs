@@ -81,9 +81,9 @@ namespace DormeVik.OMR.Analysis
         internal OmrDocumentState State { get; set; }
 
         /// <summary>
-        /// Gets or sets the ses result.
+        /// Gets or sets the OMR result.
         /// </summary>
-        /// <value>The ses result.</value>
+        /// <value>The OMR result.</value>
         internal OmrAnalysisDocument OmrResult { get; set; }
 
         /// <summary>
@@ -193,9 +193,9 @@ namespace DormeVik.OMR.Analysis
 
 
         /// <summary>
-        /// Analyzes the SES element.
+        /// Analyzes the OMR element.
         /// </summary>
-        /// <param name="omrElement">The ses element.</param>
+        /// <param name="omrElement">The OMR element.</param>
         private void AnalyzeOmrElement(OmrElement omrElement)
         {
             // Create XmlOmrAnalysis post-processing items
@@ -356,7 +356,7 @@ namespace DormeVik.OMR.Analysis
                         byte[] pixelValues = { 255, 255, 255, 255 };
                         // Only the bottom 4 rows are tested for a printed line, so a line more
                         // than 4 pixels thick is not fully skipped.
-                        int numRows = pixelValues.Length; // btnm
+                        int numRows = pixelValues.Length;
                         // The row average reaches 8 pixels past each side of the bubble, so a line
                         // that runs across the page is told apart from the bubble's own curved
                         // edge.
@@ -501,7 +501,7 @@ namespace DormeVik.OMR.Analysis
         {
             int Flag = 0;
             int GrayscaleSum = 0;
-            int Skipped = 0;
+            int MaskedPixels = 0;
             int MaskWidth = Settings.ScanningBubbleDiameter;
             int MaskHeight = Settings.ScanningBubbleDiameter;
             byte InputPixel, MaskPixel;
@@ -541,7 +541,7 @@ namespace DormeVik.OMR.Analysis
 
                         GrayscaleSum += InputPixel;
 
-                        Skipped++;
+                        MaskedPixels++;
 
                         if (DebugFillCorrectedBubble)
                         {
@@ -552,12 +552,12 @@ namespace DormeVik.OMR.Analysis
             }
             try
             {
-                // Skipped counts the pixels inside the mask. If the mask has none, dividing by
+                // MaskedPixels counts the pixels inside the mask. If the mask has none, dividing by
                 // zero is caught and rethrown as the general exception below.
-                r.GrayscaleValue = (byte)(GrayscaleSum / Skipped);
+                r.GrayscaleValue = (byte)(GrayscaleSum / MaskedPixels);
 
                 //(0 == blackest && 255 == grayest)
-                r.ThresholdValue = (byte)(Flag / Skipped);
+                r.ThresholdValue = (byte)(Flag / MaskedPixels);
             }
             catch 
             {

@@ -373,31 +373,30 @@ namespace DormeVik.OMR.Analysis
         private unsafe void FixImageDistortion()
         {
             int X, Y;
-            double TopXPercent;
-            double LeftYPercent;
-            double RightYPercent;
-            double BottomXPercent;
+            double TopY;
+            double LeftX;
+            double RightX;
+            double BottomY;
 
             byte* Pixels = (byte*)InputBitmapData.Scan0;
             byte* NewPixels = (byte*)OutputBitmapData.Scan0;
 
             for (int NewY = 0; NewY < WorkingOutputBitmap.Height; NewY++)
             {
-                // Despite their names, these four values are the left and right X and top and
-                // bottom Y of the source position for this output row, found by interpolating
-                // between the top and bottom corners. Integer division happens before the
-                // conversion to double.
-                LeftYPercent = ((NewY * (BottomLeft.X - TopLeft.X)) / WorkingOutputBitmap.Height) + TopLeft.X;
-                TopXPercent = ((NewY * (BottomLeft.Y - TopLeft.Y)) / WorkingOutputBitmap.Height) + TopLeft.Y;
-                RightYPercent = ((NewY * (BottomRight.X - TopRight.X)) / WorkingOutputBitmap.Height) + TopRight.X;
-                BottomXPercent = ((NewY * (BottomRight.Y - TopRight.Y)) / WorkingOutputBitmap.Height) + TopRight.Y;
+                // These four values are the left and right X and top and bottom Y of the source
+                // position for this output row, found by interpolating between the top and bottom
+                // corners. Integer division happens before the conversion to double.
+                LeftX = ((NewY * (BottomLeft.X - TopLeft.X)) / WorkingOutputBitmap.Height) + TopLeft.X;
+                TopY = ((NewY * (BottomLeft.Y - TopLeft.Y)) / WorkingOutputBitmap.Height) + TopLeft.Y;
+                RightX = ((NewY * (BottomRight.X - TopRight.X)) / WorkingOutputBitmap.Height) + TopRight.X;
+                BottomY = ((NewY * (BottomRight.Y - TopRight.Y)) / WorkingOutputBitmap.Height) + TopRight.Y;
 
                 for (int NewX = 0; NewX < WorkingOutputBitmap.Width; NewX++)
                 {
-                    X = (int)(((NewX * (RightYPercent - LeftYPercent)) / WorkingOutputBitmap.Width) + LeftYPercent);
+                    X = (int)(((NewX * (RightX - LeftX)) / WorkingOutputBitmap.Width) + LeftX);
                     // Example: output width 850, NewX 425, top Y 30 and bottom Y 40 give source Y
                     // 35.
-                    Y = (int)(((NewX * (BottomXPercent - TopXPercent)) / WorkingOutputBitmap.Width) + TopXPercent);
+                    Y = (int)(((NewX * (BottomY - TopY)) / WorkingOutputBitmap.Width) + TopY);
 
                     // Only negative Y is clamped; X and a Y past the bottom are used as they are.
                     if (Y < 0)
@@ -405,9 +404,7 @@ namespace DormeVik.OMR.Analysis
                         Y = 0;
                     }
 
-                    byte Pixel = 0;
-                    
-                    Pixel = Pixels[(Y * InputBitmapData.Stride) + X];
+                    byte Pixel = Pixels[(Y * InputBitmapData.Stride) + X];
 
                     int OurLoc = (NewY * OutputBitmapData.Stride) + NewX;
                     NewPixels[OurLoc] = Pixel;

@@ -48,7 +48,7 @@ namespace DormeVik.OMR.Analysis
             Bitmap PrepedBitmap = null;
             string barcodeHex = null;
             OmrGrader grader = new OmrGrader();
-            OmrAnalysisDocument OmrAnalysisDocument = null;
+            OmrAnalysisDocument analysisDocument = null;
 
             try
             {
@@ -80,7 +80,7 @@ namespace DormeVik.OMR.Analysis
                 omrAnalyzer.Analyze();
                 grader.OmrResponse = omrAnalyzer.OmrResult;
                 grader.Grade();
-                OmrAnalysisDocument = grader.OmrResponse;
+                analysisDocument = grader.OmrResponse;
             }
             catch (Exception)
             {
@@ -94,23 +94,23 @@ namespace DormeVik.OMR.Analysis
                     barcode.PageNumber = 0;
                 }
 
-                OmrAnalysisDocument = OmrAnalysisDocument ?? new OmrAnalysisDocument();
-                OmrAnalysisDocument.State = OmrDocumentState.Unreadable;
+                analysisDocument = analysisDocument ?? new OmrAnalysisDocument();
+                analysisDocument.State = OmrDocumentState.Unreadable;
             }
             finally
             {
                 // Store reference to input and output bitmaps
-                OmrAnalysisDocument.Barcode = barcodeHex;
+                analysisDocument.Barcode = barcodeHex;
                 // Runs after both success and failure; the catch makes sure barcode and the
                 // document are not null here.
-                OmrAnalysisDocument.PageNumber = barcode.PageNumber;
-                OmrAnalysisDocument.InputBitmap = inputBitmap;
-                OmrAnalysisDocument.OutputBitmap = PrepedBitmap;
-                OmrAnalysisDocument.Template = omrAnalyzer.OmrTemplate;
+                analysisDocument.PageNumber = barcode.PageNumber;
+                analysisDocument.InputBitmap = inputBitmap;
+                analysisDocument.OutputBitmap = PrepedBitmap;
+                analysisDocument.Template = omrAnalyzer.OmrTemplate;
             }
 
             // All done
-            return OmrAnalysisDocument;
+            return analysisDocument;
         }
 
         #region SetMetadata

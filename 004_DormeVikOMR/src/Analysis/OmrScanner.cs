@@ -262,16 +262,16 @@ namespace DormeVik.OMR.Analysis
             // ProcessImage turns its failures into Unreadable documents, so the counter below is
             // still lowered; an exception from an event handler would skip it and leave
             // ScanningCompleted waiting forever.
-            OmrAnalysisDocument sesDocument = _omrImageProcessor.ProcessImage(input as Bitmap);
+            OmrAnalysisDocument analysisDocument = _omrImageProcessor.ProcessImage(input as Bitmap);
 
             // Raise event with processed document
             if (OmrDocumentProcessed != null)
             {
                 OmrDocumentProcessedEventArgs eArgs = new OmrDocumentProcessedEventArgs();
-                eArgs.State = sesDocument.State;
-                eArgs.OmrResult = sesDocument;
-                eArgs.OriginalBitmap = sesDocument.InputBitmap;
-                eArgs.ProcessedBitmap = sesDocument.OutputBitmap;
+                eArgs.State = analysisDocument.State;
+                eArgs.OmrResult = analysisDocument;
+                eArgs.OriginalBitmap = analysisDocument.InputBitmap;
+                eArgs.ProcessedBitmap = analysisDocument.OutputBitmap;
                 OmrDocumentProcessed(this, eArgs);
             }
 

@@ -42,9 +42,7 @@ namespace DormeVik.OMR.Barcode
 
             #region Find the overall range
 
-            // FindRange declares (max, min), so here "min" receives the maximum and "max" the
-            // minimum. The midpoint is the same either way.
-            FindRange(verticalAverage, out min, out max);
+            FindRange(verticalAverage, out max, out min);
 
             #endregion
 

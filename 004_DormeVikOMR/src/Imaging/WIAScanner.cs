@@ -143,11 +143,11 @@ namespace DormeVik.OMR.Imaging
         {
             if (scannerNode != null)
             {
-                XmlNode twainNode = scannerNode.SelectSingleNode(".//WIA");
+                XmlNode wiaNode = scannerNode.SelectSingleNode(".//WIA");
 
-                if (twainNode != null)
+                if (wiaNode != null)
                 {
-                    foreach (XmlAttribute attr in twainNode.Attributes)
+                    foreach (XmlAttribute attr in wiaNode.Attributes)
                     {
                         try
                         {

@@ -12,7 +12,7 @@ namespace DormeVik.OMR.Layout
 
         private LayoutObjects m_layoutobjects;
         private LayoutPages m_pages;
-        private Settings m_settigns;
+        private Settings m_settings;
 
         /// <summary>
         /// Settings must be set before rendering, since the render box limits column height and
@@ -118,11 +118,11 @@ namespace DormeVik.OMR.Layout
         {
             get
             {
-                return m_settigns;
+                return m_settings;
             }
             set
             {
-                m_settigns = value;
+                m_settings = value;
             }
         }
     }

@@ -12,8 +12,8 @@ namespace DormeVik.OMR.Printing
             // be set and the template rendered so HeaderHeight fits the fields.
             Settings = omrDoc.Template.Settings;
 
-            XForm template = new XForm(pdfDocument, Settings.HeaderBox.Size.ToXSize());
-            XGraphics gfx = XGraphics.FromForm(template);
+            XForm form = new XForm(pdfDocument, Settings.HeaderBox.Size.ToXSize());
+            XGraphics gfx = XGraphics.FromForm(form);
 
             float startX = 0f;
             float width = OmrUtility.ToPoints(Settings.ArtBox.Width);
@@ -54,7 +54,7 @@ namespace DormeVik.OMR.Printing
                     Settings.HeaderBrush, GetHeaderBox(row, column), alignment.ToXStringFormat());
             }
             gfx.Dispose();
-            return template;
+            return form;
         }
 
         private XRect GetHeaderBox(int row, int column)
