@@ -36,7 +36,7 @@ namespace DormeVik.OMR
             // One header row holds three fields, so 7 fields need ceil(7/3) = 3 rows, i.e. 0.75 in
             // at the default 0.25 in line height. This must run before layout because RenderBox
             // depends on HeaderHeight. Settings must be set first or this throws.
-            Settings.HeaderHeight = (float)Math.Ceiling((float)Fields.Count / 3f) * Settings.HeaderLineHeight;
+            Settings.HeaderHeight = (float)Math.Ceiling(Fields.Count / 3f) * Settings.HeaderLineHeight;
             Layout.Layout layout = new Layout.Layout();
             layout.Settings = Settings;
             foreach (ILayoutObject element in this.Elements)

@@ -192,8 +192,7 @@ namespace DormeVik.OMR
 
         internal static XRect ToXRect(this RectangleF rect)
         {
-            XRect pdfRect = new XRect(ToPoints(rect.X), ToPoints(rect.Y), ToPoints(rect.Width), ToPoints(rect.Height));
-            return pdfRect;
+            return new XRect(ToPoints(rect.X), ToPoints(rect.Y), ToPoints(rect.Width), ToPoints(rect.Height));
         }
 
         /// <summary>

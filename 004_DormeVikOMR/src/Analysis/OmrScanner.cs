@@ -165,9 +165,7 @@ namespace DormeVik.OMR.Analysis
             // is replaced with IntPtr.Zero.
             if (ImageSource.UseMultiThreadedScanning)
             {
-                ThreadStart scanThread = new ThreadStart(InternalScan);
-
-                Thread newThread = new Thread(scanThread);
+                Thread newThread = new Thread(InternalScan);
                 newThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
                 newThread.Start();
             }
@@ -200,8 +198,7 @@ namespace DormeVik.OMR.Analysis
             }
 
             // Move processing off to background thread
-            ParameterizedThreadStart newThread = new ParameterizedThreadStart(ProcessImage);
-            Thread thread = new Thread(newThread);
+            Thread thread = new Thread(ProcessImage);
             thread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             thread.Start(e.Bitmap);
         }

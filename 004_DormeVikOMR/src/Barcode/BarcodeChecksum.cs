@@ -80,7 +80,7 @@ namespace DormeVik.OMR.Barcode
             for (uint index = 0; index < table.Length; index++)
             {
                 uint xorvalue = index ^ Polynomial;
-                table[index] = Convert.ToString((long)xorvalue, 2).PadLeft(11, '0');
+                table[index] = Convert.ToString(xorvalue, 2).PadLeft(11, '0');
             }
             m_checksumtable = table;
         }

@@ -31,8 +31,8 @@ namespace DormeVik.OMR.Imaging
             double ratioX = WorkingInputBitmap.Width / (double)WorkingOutputBitmap.Width;
             double ratioY = WorkingInputBitmap.Height / (double)WorkingOutputBitmap.Height;
 
-            byte* inputRow = (byte*)(void*)InputBitmapData.Scan0;
-            byte* outputRow = (byte*)(void*)OutputBitmapData.Scan0;
+            byte* inputRow = (byte*)InputBitmapData.Scan0;
+            byte* outputRow = (byte*)OutputBitmapData.Scan0;
 
             // Local copies are faster than referencing the Stride, Width and Height properties in the loop
             int inputStride = InputBitmapData.Stride;
@@ -47,7 +47,7 @@ namespace DormeVik.OMR.Imaging
                     // Output rows are indexed by stride, which can exceed the width because rows
                     // are padded.
                     outputOffset = y * outputStride + x;
-                    outputRow[outputOffset] = GetLuminance(inputRow, (int)(y * inputStride + x * inputBytesPerPixel), inputBytesPerPixel);
+                    outputRow[outputOffset] = GetLuminance(inputRow, y * inputStride + x * inputBytesPerPixel, inputBytesPerPixel);
                 }
             }
 

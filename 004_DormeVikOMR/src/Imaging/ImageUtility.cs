@@ -24,8 +24,8 @@ namespace DormeVik.OMR.Imaging
                 PixelFormat.Format8bppIndexed);
 
             int newX; int newY; int newOffset; int oldOffset;
-            byte* oldRow = (byte*)(void*)inputBitmapData.Scan0;
-            byte* newRow = (byte*)(void*)outputBitmapData.Scan0;
+            byte* oldRow = (byte*)inputBitmapData.Scan0;
+            byte* newRow = (byte*)outputBitmapData.Scan0;
 
             for (int x = 0; x < output.Width; x++)
             {

@@ -173,15 +173,11 @@ namespace DormeVik.OMR.Imaging
                 return null;
             }
 
-            //Get the resulting image data
-            Bitmap image;
-
             // The stream is not disposed because GDI+ needs the stream to stay open for as long as
             // the Bitmap is in use.
             MemoryStream ms = new MemoryStream((byte[])file.FileData.get_BinaryData());
-            image = new Bitmap(ms);
             //Return that as a bitmap
-            return image;
+            return new Bitmap(ms);
         }
         public WIA.IDevice WIADevice
         {

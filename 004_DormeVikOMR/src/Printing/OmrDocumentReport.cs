@@ -23,7 +23,7 @@ namespace DormeVik.OMR.Printing
             PdfDocument.SecuritySettings.DocumentSecurityLevel = PdfDocumentSecurityLevel.None;
             OmrHeaderRenderer headerRenderer = new OmrHeaderRenderer();
             OmrBarcodeRenderer barcodeRenderer = new OmrBarcodeRenderer();
-            ((OmrRendererBase)headerRenderer).Settings = this.Settings;
+            headerRenderer.Settings = this.Settings;
             barcodeRenderer.Settings = this.Settings;
 
             foreach (OmrDocument omrDoc in OmrDocuments)
@@ -43,8 +43,7 @@ namespace DormeVik.OMR.Printing
 
                     // Zero-based within each document; the barcode must be updated before it is
                     // rendered so each page carries its own number.
-                    int pageNumber = i;
-                    omrDoc.Barcode.PageNumber = pageNumber;
+                    omrDoc.Barcode.PageNumber = i;
                     XForm header = headerRenderer.Render(PdfDocument, omrDoc);
                     XForm barcode = barcodeRenderer.Render(PdfDocument, omrDoc.Barcode);
                     XForm template = omrPdf[i];

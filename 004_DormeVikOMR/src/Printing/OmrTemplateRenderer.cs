@@ -152,8 +152,6 @@ namespace DormeVik.OMR.Printing
                                 Settings.BubbleBrush,
                                 rect,
                                 XStringFormats.Center);
-
-                            XStringFormat format = new XStringFormat();
                             break;
 
                         case "FreeResponse":
