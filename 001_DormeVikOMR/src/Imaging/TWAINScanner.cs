@@ -28,7 +28,7 @@ namespace DormeVik.OMR.Imaging
         float m_contrast = 0;
 
         public TWAINScanner()
-        {　
+        {
         }
 
         public override bool SourceAvailable
@@ -50,7 +50,7 @@ namespace DormeVik.OMR.Imaging
             m_twain = new TwainManager(m_key);
             // Source selection has to happen before any profile lookup, because the profile is
             // found by the chosen source's name.
-            m_twain.LogLevel = (short)1;
+            m_twain.LogLevel = 1;
 
             bool dialogresult = m_twain.SelectSource();
 

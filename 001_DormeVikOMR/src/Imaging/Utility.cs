@@ -14,8 +14,8 @@ namespace DormeVik.OMR.Imaging
         {
             if (m_propertyitem == null)
             {
-                System.Reflection.Assembly aa = System.Reflection.Assembly.GetExecutingAssembly();
-                using (System.IO.Stream strm = aa.GetManifestResourceStream("DormeVik.OMR.Imaging.blank.png"))
+                Assembly assembly = Assembly.GetExecutingAssembly();
+                using (System.IO.Stream strm = assembly.GetManifestResourceStream("DormeVik.OMR.Imaging.blank.png"))
                 using (System.Drawing.Image im = System.Drawing.Image.FromStream(strm))
                 {
                     // Assumes the embedded image carries at least one property item.

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Xml;
-using DormeVik.OMR.Imaging;
 
 namespace DormeVik.OMR.Imaging
 {
@@ -192,10 +191,8 @@ namespace DormeVik.OMR.Imaging
                 return null;
             }
 
-            MemoryStream ms = new System.IO.MemoryStream((Byte[])image.FileData.get_BinaryData());
-            Bitmap im = new Bitmap(ms);
-
-            return im;
+            MemoryStream ms = new MemoryStream((Byte[])image.FileData.get_BinaryData());
+            return new Bitmap(ms);
         }
 
         public WIA.IDevice WIADevice
@@ -332,7 +329,6 @@ namespace DormeVik.OMR.Imaging
                 }
             }
             catch (Exception) { }
-            finally { }
         }
     }
 }

@@ -20,11 +20,7 @@ public enum TwainCommand
 	CheckStatus
 }
 
-internal
-#pragma warning disable 169,649
-#pragma warning restore 169,649
-
-enum TwCap : short
+internal enum TwCap : short
 {
     XferCount = 0x0001,
     ICompression = 0x0100,
@@ -43,11 +39,7 @@ enum TwCap : short
     AutomaticDeskew = 0x1151
 }
 
-internal
-#pragma warning disable 169,649
-#pragma warning restore 169,649
-
-enum TwOn : short
+internal enum TwOn : short
 {
     Array = 0x0003,
     Enum = 0x0004,
@@ -57,11 +49,7 @@ enum TwOn : short
 }
 
 [Flags]
-internal
-#pragma warning disable 169,649
-#pragma warning restore 169,649
-
-enum TwDG : short
+internal enum TwDG : short
 {
     Control = 0x0001,
     Image = 0x0002,
@@ -70,11 +58,7 @@ enum TwDG : short
 
 // Pack=2 gives this struct the 2-byte packing the TWAIN interop layout uses.
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack=2)]
-internal
-#pragma warning disable 169,649
-#pragma warning restore 169,649
-
-struct TwEvent
+internal struct TwEvent
 {
     public IntPtr EventPtr;
     public short Message;
