@@ -95,8 +95,8 @@ namespace OmrScanner
             {
                 //third: saving also to file-based config
                 string commonAppData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                bool fileExists = Directory.Exists(commonAppData + @"\Eduphoria\");
-                if (!fileExists)
+                bool dirExists = Directory.Exists(commonAppData + @"\Eduphoria\");
+                if (!dirExists)
                     Directory.CreateDirectory(commonAppData + @"\Eduphoria\");
                 File.WriteAllText(commonAppData + @"\Eduphoria\PlainPaperScanner.config", config);
             }

@@ -87,8 +87,8 @@ namespace OmrScanner
             else DetermineScanTypes();
 
             var assembly = Assembly.GetExecutingAssembly();
-            var aFvi = FileVersionInfo.GetVersionInfo(assembly.Location);
-            CurrentVersion = new Version(aFvi.ProductVersion);
+            var versionInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
+            CurrentVersion = new Version(versionInfo.ProductVersion);
             lblVersionNumber.Text = string.Format("v{0}.{1}.{2}", CurrentVersion.Major, CurrentVersion.Minor, CurrentVersion.Build);
 
             LoadSettings();
@@ -119,7 +119,7 @@ namespace OmrScanner
 
             DocumentResponses = new OmrAnalysisDocuments();
 
-            OmrScanner.OmrDocumentProcessed += ImageSource_OmrDocumentProcessed;
+            OmrScanner.OmrDocumentProcessed += OmrScanner_OmrDocumentProcessed;
             OmrScanner.ScanningCompleted += OmrScanner_ScanningCompleted;
         }
 
@@ -146,7 +146,7 @@ namespace OmrScanner
             this.BeginInvoke(new MethodInvoker(wizard1.Next));
         }
 
-        private void ImageSource_OmrDocumentProcessed(object sender, OmrDocumentProcessedEventArgs e)
+        private void OmrScanner_OmrDocumentProcessed(object sender, OmrDocumentProcessedEventArgs e)
         {
             // Pages are processed on worker threads of their own, so two can finish at once.
             lock (DocumentResponses)
@@ -608,8 +608,7 @@ namespace OmrScanner
 
             // The upload runs on a separate thread. Its label and wizard updates are posted back
             // with BeginInvoke.
-            var ts = new System.Threading.ThreadStart(Upload);
-            var th = new System.Threading.Thread(ts);
+            var th = new System.Threading.Thread(Upload);
             th.Start();
         }
 

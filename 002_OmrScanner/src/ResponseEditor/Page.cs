@@ -29,14 +29,14 @@ namespace OmrScanner.ResponseEditor
 			Bitmap pictureTemplate = new Bitmap(Document.InputBitmap, new Size(126, 165));
 
             // Split the original image into two separate sections.  One for the QR Code and the second for the template image.
-            Bitmap pageFrameLeft = pictureTemplate.Clone(new Rectangle(0, 0, 103, 165), System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+            Bitmap scanLeft = pictureTemplate.Clone(new Rectangle(0, 0, 103, 165), System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
             // Right strip starts 23 pixels down, so the top-right corner of the scan is left out.
-            Bitmap pageFrameRight = pictureTemplate.Clone(new Rectangle(103, 23, 23, 142), System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
+            Bitmap scanRight = pictureTemplate.Clone(new Rectangle(103, 23, 23, 142), System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
             
             // Using the split images, Draw to the UI picture box. 
-            graphics.DrawImage(pageFrameLeft, new Rectangle(7, 7, 103, 165));
+            graphics.DrawImage(scanLeft, new Rectangle(7, 7, 103, 165));
             // Both pieces are shifted 7 pixels right and down from their place in the scaled scan.
-            graphics.DrawImage(pageFrameRight, new Rectangle(110, 30, 23, 142));
+            graphics.DrawImage(scanRight, new Rectangle(110, 30, 23, 142));
 			// Frame is drawn last so it sits on top of the scan pieces.
 			graphics.DrawImage(pageFrame, new Rectangle(0, 0, 146, 184));
 
@@ -61,8 +61,8 @@ namespace OmrScanner.ResponseEditor
 			graphics.DrawImage(stateBitmap, new Rectangle(114, 152, 24, 24));
 			graphics.Dispose();
 			pictureTemplate.Dispose();
-			pageFrameLeft.Dispose();
-			pageFrameRight.Dispose();
+			scanLeft.Dispose();
+			scanRight.Dispose();
 			pageFrame.Dispose();
 
 			// The thumbnail it replaces is released once the new one is shown.

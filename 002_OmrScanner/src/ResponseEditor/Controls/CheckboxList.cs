@@ -53,7 +53,6 @@ namespace OmrScanner.ResponseEditor.Controls
                 CheckBox cb = new CheckBox();
                 cb.Left = left;
                 cb.Width = 100;
-                cb.Left = left;
                 cb.Top = top;
                 cb.Text = label;
                 this.Controls.Add(cb);

@@ -45,8 +45,8 @@ namespace OmrScanner.ResponseEditor.Controls
 			}
 
 			// Ratio of the two registry values, e.g. 144 and 96 give 1.5; both defaults give 1.
-			float dpiScaleX = (float)screenDialogBaseUnitDpiX / (float)screenDialogBaseUnitDpiY;
-			float dpiScaleY = (float)screenDialogBaseUnitDpiX / (float)screenDialogBaseUnitDpiY;
+			float dpiScaleX = (float)screenDialogBaseUnitDpiX / screenDialogBaseUnitDpiY;
+			float dpiScaleY = (float)screenDialogBaseUnitDpiX / screenDialogBaseUnitDpiY;
 
 			m_size = new SizeF(dpiScaleX, dpiScaleY);
 
