@@ -22,7 +22,7 @@ namespace DormeVik.OMR.Analysis
         /// <summary>
         /// The input is addressed one byte per pixel, so column X is at offset X times this value.
         /// </summary>
-        private int BitsPerPixel = 1;
+        private int InputBytesPerPixel = 1;
 
         /// <summary>
         /// Defines where the left guide starts.
@@ -231,7 +231,7 @@ namespace DormeVik.OMR.Analysis
             MaxGuideDepthExceeded = false;
             while ((!Done) && (!MaxGuideDepthExceeded))
             {
-                if (inputPixels[(StartY * InputBitmapData.Stride) + (StartX * BitsPerPixel)] < BlackWeakThreshold)
+                if (inputPixels[(StartY * InputBitmapData.Stride) + (StartX * InputBytesPerPixel)] < BlackWeakThreshold)
                 {
                     if (!InGuide)
                     {
@@ -307,7 +307,7 @@ namespace DormeVik.OMR.Analysis
             MaxGuideDepthExceeded = false;
             while ((!Done) && (!MaxGuideDepthExceeded))
             {
-                Pixel = inputPixels[(BlackLine * InputBitmapData.Stride) + (StartX * BitsPerPixel)];
+                Pixel = inputPixels[(BlackLine * InputBitmapData.Stride) + (StartX * InputBytesPerPixel)];
 
                 if (Pixel < BlackWeakThreshold)
                 {
