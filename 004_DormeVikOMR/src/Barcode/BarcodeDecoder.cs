@@ -49,9 +49,9 @@ namespace DormeVik.OMR.Barcode
             string checksum = barcode.Substring(80, 10);
             BarcodeChecksum barcodeChecksum = new BarcodeChecksum();
             char[] calculatedCrc = barcodeChecksum.CalculateCRC10(data.ToCharArray());
-            string calcualtedChecksum = new string(calculatedCrc);
+            string calculatedChecksum = new string(calculatedCrc);
             // Ordinal string comparison of the stored and recomputed checksum bits.
-            return (checksum == calcualtedChecksum);
+            return (checksum == calculatedChecksum);
         }
 
         protected char[] DecodeWithP(char[] rawData)
