@@ -131,6 +131,9 @@ namespace OmrScanner.Tests
             {
                 Ui.Run(() =>
                 {
+                    // Closed before a file is picked, the wizard closes as with any other source.
+                    LoggedIn(server, new TIFFScanner()).Form.Close();
+
                     WizardDriver w = LoggedIn(server, new TIFFScanner());
                     Assert.Equal("Step 2: Import File", w.Text("label18"));
 

@@ -26,9 +26,21 @@ namespace DormeVik.OMR.Imaging
                 }
 
                 LoadImage(dialog.FileName);
+                _loaded = true;
             }
 
             base.Scan(handle);
+        }
+
+        bool _loaded = false;
+
+        /// <summary>
+        /// Until a file has been picked there is no image to release.
+        /// </summary>
+        public override void Cleanup()
+        {
+            if (_loaded)
+                base.Cleanup();
         }
 
         /// <summary>
