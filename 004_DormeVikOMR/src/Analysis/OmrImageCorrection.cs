@@ -307,7 +307,12 @@ namespace DormeVik.OMR.Analysis
             MaxGuideDepthExceeded = false;
             while ((!Done) && (!MaxGuideDepthExceeded))
             {
-                Pixel = inputPixels[(BlackLine * InputBitmapData.Stride) + (StartX * InputBytesPerPixel)];
+                // A guide followed to the top or bottom edge of the image meets rows outside it,
+                // which hold no guide.
+                if ((BlackLine < 0) || (BlackLine >= InputBitmap.Height))
+                    Pixel = 255;
+                else
+                    Pixel = inputPixels[(BlackLine * InputBitmapData.Stride) + (StartX * InputBytesPerPixel)];
 
                 if (Pixel < BlackWeakThreshold)
                 {
